@@ -1072,11 +1072,11 @@ namespace FtpDroplet
 		private bool RecurseDirectory(string directory)
 		{
 			string directory1 = directory;
-			// Takes the last path segment as the remote folder name. A drive root such as "C:\"
-			// reduces to "C:" and is not recreated remotely, and true is returned without
-			// uploading its contents.
-			if(directory1.EndsWith(@"\")) directory1 = directory1.Substring(0,directory1.Length -1);
-			int pos = directory1.LastIndexOf(@"\");
+			// Takes the last path segment, split on the system's directory separator, as the remote
+			// folder name. A drive root such as "C:\" reduces to "C:" and is not recreated remotely,
+			// and true is returned without uploading its contents.
+			if(directory1.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) directory1 = directory1.Substring(0,directory1.Length -1);
+			int pos = directory1.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			if(pos != -1)
 			{
 				directory1 = directory1.Substring(pos +1);
@@ -1240,8 +1240,8 @@ namespace FtpDroplet
 					// RecurseDirectory names the remote folder. A drive root produces no clipboard
 					// entry.
 					string directory1 = directory;
-					if(directory1.EndsWith(@"\")) directory1 = directory1.Substring(0,directory1.Length -1);
-					int pos = directory1.LastIndexOf(@"\");
+					if(directory1.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) directory1 = directory1.Substring(0,directory1.Length -1);
+					int pos = directory1.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					if(pos!=-1)
 					{ 
 						directory1 = directory1.Substring(pos +1);
