@@ -540,6 +540,7 @@ namespace FtpDroplet
 				results.ClearStatus();
 				if(ShowResult.Checked == true)
 				{
+					results.StartTimer();
 					// The results window is shown modally from the worker thread via
 					// Uploader_DoWork, so the constructor continues uploading without blocking on
 					// it.
