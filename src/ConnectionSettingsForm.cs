@@ -541,10 +541,9 @@ namespace FtpDroplet
 				if(ShowResult.Checked == true)
 				{
 					results.StartTimer();
-					// The results window is shown modally from the worker thread via
-					// Uploader_DoWork, so the constructor continues uploading without blocking on
-					// it.
-					ResultsWorker.RunWorkerAsync();
+					// The results window is shown from this thread, which also updates it while
+					// the constructor uploads.
+					results.Show();
 					
 				}
 				results.Update();
@@ -572,25 +571,24 @@ namespace FtpDroplet
 								results.SetStatus("File Upload successful");
 						}
 					}
-
-					// This block runs inside the loop, once per argument. With ShowResult off,
-					// Close() is reached after the first argument. With it on, another Tick
-					// handler is added on every pass.
-					if(ShowResult.Checked == true)
-					{
-						HideTimer.Interval = 3000;
-						HideTimer.Start();
-						// The timer fires 3000 ms after Start and closes this form. Hidden makes
-						// the Load, Shown, VisibleChanged and Layout handlers keep the form
-						// invisible until then.
-						HideTimer.Tick += new EventHandler(HideTick);
-						this.Visible = false;
-						Hidden = true;
-						this.Hide();
-						results.StopTimer();
-					}					
-					else Close();
 				}
+
+				// This block runs once, after the last argument. With ShowResult off, the
+				// form closes at once.
+				if(ShowResult.Checked == true)
+				{
+					HideTimer.Interval = 3000;
+					HideTimer.Start();
+					// The timer fires 3000 ms after Start and closes this form. Hidden makes
+					// the Load, Shown, VisibleChanged and Layout handlers keep the form
+					// invisible until then.
+					HideTimer.Tick += new EventHandler(HideTick);
+					this.Visible = false;
+					Hidden = true;
+					this.Hide();
+					results.StopTimer();
+				}					
+				else Close();
 			}
 		}
 		private void HideTick(Object sender, EventArgs args)
@@ -619,12 +617,14 @@ namespace FtpDroplet
 			RegistryKey builds = Registry.CurrentUser;
 			// CreateSubKey is called at each level before OpenSubKey, so the whole path exists on
 			// first save. OpenSubKey is then called with write access so that SetValue works.
-			builds.CreateSubKey(@"Software\Voyager Project");
-			builds = builds.OpenSubKey(@"Software\Voyager Project",true);
-			builds.CreateSubKey("FtpDroplet");
-			builds = builds.OpenSubKey("FtpDroplet",true);
-			builds.CreateSubKey(config);
-			builds = builds.OpenSubKey(config,true);
+			builds.CreateSubKey(@"Software\Voyager Project").Close();
+			RegistryKey project = builds.OpenSubKey(@"Software\Voyager Project",true);
+			project.CreateSubKey("FtpDroplet").Close();
+			RegistryKey droplet = project.OpenSubKey("FtpDroplet",true);
+			project.Close();
+			droplet.CreateSubKey(config).Close();
+			builds = droplet.OpenSubKey(config,true);
+			droplet.Close();
 
 			builds.SetValue("Name", ConnectionName.Text);
 			builds.SetValue("Host", Host.Text);
@@ -705,8 +705,10 @@ namespace FtpDroplet
 					if( rKey2 != null)
 					{
 						Connections.Items.Add((string) rKey2.GetValue("Name",""));
+						rKey2.Close();
 					}
 				}
+				rKey.Close();
 			}
 		}
 
@@ -729,10 +731,15 @@ namespace FtpDroplet
 					if( rKey2 != null)
 					{
 						string config_droplet = (string) rKey2.GetValue("Droplet","");
+						rKey2.Close();
 						if(config_droplet == droplet)
+						{
+							rKey.Close();
 							return i;
+						}
 					}
 				}
+				rKey.Close();
 			}
 			return -1;
 		}
@@ -752,8 +759,13 @@ namespace FtpDroplet
 					RegistryKey rKey2 = Registry.CurrentUser;
 					rKey2 = rKey2.OpenSubKey(@"Software\Voyager Project\FtpDroplet\Config-" + i,false);
 					if( rKey2 == null)
+					{
+						rKey.Close();
 						return i;
+					}
+					rKey2.Close();
 				}
+				rKey.Close();
 				return count;
 			}
 			return 0;
@@ -770,6 +782,7 @@ namespace FtpDroplet
 				RegistryKey rKey = Registry.CurrentUser;
 				rKey = rKey.OpenSubKey(@"Software\Voyager Project\FtpDroplet",true);
 				rKey.DeleteSubKeyTree("Config-" + id);
+				rKey.Close();
 				
 				CorrectConfigIds(id);
 			}
@@ -792,6 +805,7 @@ namespace FtpDroplet
 				{
 					RenameConfig(@"Software\Voyager Project\FtpDroplet\Config-" + i,@"Software\Voyager Project\FtpDroplet\Config-" + (i-1));
 				}
+				rKey.Close();
 			}
 		}
 		private void RenameConfig(string src,string dst)
@@ -838,6 +852,8 @@ namespace FtpDroplet
 			ShowResult.Checked = false;
 			ShowTransfer.Checked = false;
 			PutClipboard.Checked = false;
+			Overwrite.Checked = false;
+			Droplet.Text = "";
 		}
 		private void Clear_Click(object sender, EventArgs e)
 		{
@@ -1090,13 +1106,8 @@ namespace FtpDroplet
 					}
 					catch(System.IO.IOException ex)
 					{
-						// With overwrite off, any mkdir failure is taken to mean the folder
-						// already exists, and the whole subtree is skipped as success. With
-						// overwrite on, only a "550" reply is tolerated. Any other reply aborts.
-						if(Overwrite.Checked == false)
-						{
-							return true;
-						}
+						// Only a "550" reply, the folder already exists, is tolerated: its files
+						// are then skipped or overwritten one by one. Any other reply aborts.
 						if(!ex.Message.StartsWith("550"))
 						{
 							System.Console.WriteLine("Error creating directory: "+ex.Message);
@@ -1298,12 +1309,14 @@ namespace FtpDroplet
 
 		private void TestDrop_DragEnter(object sender, DragEventArgs e)
 		{
-			e.Effect = DragDropEffects.Move;
+			if(e.Data.GetDataPresent(DataFormats.FileDrop))
+				e.Effect = DragDropEffects.Move;
 		}
 
 		private void DropletDrop_DragEnter(object sender, DragEventArgs e)
 		{
-			e.Effect = DragDropEffects.Move;
+			if(e.Data.GetDataPresent(DataFormats.FileDrop))
+				e.Effect = DragDropEffects.Move;
 		}
 
 		private void DropletDrop_DragDrop(object sender, DragEventArgs e)
@@ -1319,10 +1332,8 @@ namespace FtpDroplet
 
 		private void SelectDroplet_Click(object sender, EventArgs e)
 		{
-			OpenDroplet.ShowDialog();
-			// If the dialog is cancelled, FileName keeps its previous value, which may be empty,
-			// and overwrites the field.
-			Droplet.Text = OpenDroplet.FileName;
+			if(OpenDroplet.ShowDialog() == DialogResult.OK)
+				Droplet.Text = OpenDroplet.FileName;
 		}
 
 		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

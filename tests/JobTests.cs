@@ -142,6 +142,13 @@ namespace FtpDroplet.Tests
 			Assert.Equal(showResult == "True", watch.Elapsed.TotalSeconds >= 3);
 			Assert.Equal("a", Remote("a.txt"));
 			Assert.Equal("g", Remote("dropdir/g.txt"));
+			if(showResult == "True")
+			{
+				// In this process too: the results window is shown by the thread that fills it.
+				SaveConfig(0, "Local", "Droplet", typeof(ConnectionSettingsForm).Assembly.Location, "ShowResult", "True");
+				ResultsForm results = Get<ResultsForm>(new ConnectionSettingsForm(new[] { "" }), "results");
+				Assert.True(results.Visible && !results.InvokeRequired);
+			}
 		}
 
 		[Fact]

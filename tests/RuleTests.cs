@@ -53,19 +53,22 @@ namespace FtpDroplet.Tests
 		}
 
 		[Fact]
-		public void ExistingFolderIsSkippedUnlessOverwrite()
+		public void ExistingFolderGetsNewFilesAndOverwriteReplacesOldOnes()
 		{
 			Directory.CreateDirectory(Path.Combine(Server.Root, "dropdir"));
+			File.WriteAllText(Path.Combine(Server.Root, "dropdir", "a.txt"), "old");
+			LocalFile("dropdir/a.txt", "new");
 			LocalFile("dropdir/g.txt", "g");
 			ConnectionSettingsForm form = Open();
 			Connect(form);
 			Drop(form, "TestDrop", Path.Combine(Local, "dropdir"));
 			Assert.Equal("File Upload succeeded", Text(form, "TestDrop"));
-			Assert.Null(Remote("dropdir/g.txt"));
+			Assert.Equal("old", Remote("dropdir/a.txt"));
+			Assert.Equal("g", Remote("dropdir/g.txt"));
 			Check(form, "Overwrite", true);
 			Drop(form, "TestDrop", Path.Combine(Local, "dropdir"));
 			Assert.Equal("File Upload succeeded", Text(form, "TestDrop"));
-			Assert.Equal("g", Remote("dropdir/g.txt"));
+			Assert.Equal("new", Remote("dropdir/a.txt"));
 		}
 
 		[Fact]
