@@ -459,7 +459,7 @@ namespace FtpDroplet
 			// 
 			// ResultsWorker
 			// 
-			this.ResultsWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.Uploader_DoWork);
+			this.ResultsWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ResultsWorker_DoWork);
 			// 
 			// HideTimer
 			// 
@@ -517,7 +517,7 @@ namespace FtpDroplet
 			this.Shown += new System.EventHandler(this.ConnectionSettingsForm_Shown);
 			this.Layout += new System.Windows.Forms.LayoutEventHandler(this.ConnectionSettingsForm_Layout);
 			this.VisibleChanged += new System.EventHandler(this.ConnectionSettingsForm_VisibleChanged);
-			this.Load += new System.EventHandler(this.ConnectionsSettingsForm_Load);
+			this.Load += new System.EventHandler(this.ConnectionSettingsForm_Load);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
@@ -596,7 +596,7 @@ namespace FtpDroplet
 			Close();
 		}
 
-		private void ConnectionsSettingsForm_Load(object sender, EventArgs e)
+		private void ConnectionSettingsForm_Load(object sender, EventArgs e)
 		{
 			UpdateConnections();
 
@@ -1362,7 +1362,7 @@ namespace FtpDroplet
 
 		}
 
-		private void Uploader_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+		private void ResultsWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
 		{
 			results.ShowDialog();
 		}
