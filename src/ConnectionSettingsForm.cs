@@ -614,35 +614,35 @@ namespace FtpDroplet
 			// position the profile takes in the Connections list, because UpdateConnections reads
 			// the slots from 0 upwards.
 			string config = "Config-" + id;
-			RegistryKey builds = Registry.CurrentUser;
+			RegistryKey rKey = Registry.CurrentUser;
 			// CreateSubKey is called at each level before OpenSubKey, so the whole path exists on
 			// first save. OpenSubKey is then called with write access so that SetValue works.
-			builds.CreateSubKey(@"Software\Voyager Project").Close();
-			RegistryKey project = builds.OpenSubKey(@"Software\Voyager Project",true);
+			rKey.CreateSubKey(@"Software\Voyager Project").Close();
+			RegistryKey project = rKey.OpenSubKey(@"Software\Voyager Project",true);
 			project.CreateSubKey("FtpDroplet").Close();
 			RegistryKey droplet = project.OpenSubKey("FtpDroplet",true);
 			project.Close();
 			droplet.CreateSubKey(config).Close();
-			builds = droplet.OpenSubKey(config,true);
+			rKey = droplet.OpenSubKey(config,true);
 			droplet.Close();
 
-			builds.SetValue("Name", ConnectionName.Text);
-			builds.SetValue("Host", Host.Text);
-			builds.SetValue("User", User.Text);
-			builds.SetValue("Password", Password.Text);	
-			builds.SetValue("Root", Root.Text);				
-			builds.SetValue("Path", Path.Text);				
-			builds.SetValue("Url", Url.Text);				
-			builds.SetValue("Port", Port.Text);				
-			builds.SetValue("Droplet", Droplet.Text);				
+			rKey.SetValue("Name", ConnectionName.Text);
+			rKey.SetValue("Host", Host.Text);
+			rKey.SetValue("User", User.Text);
+			rKey.SetValue("Password", Password.Text);	
+			rKey.SetValue("Root", Root.Text);				
+			rKey.SetValue("Path", Path.Text);				
+			rKey.SetValue("Url", Url.Text);				
+			rKey.SetValue("Port", Port.Text);				
+			rKey.SetValue("Droplet", Droplet.Text);				
 			// Booleans are stored as "True"/"False" strings. GetConfig compares them
 			// case-insensitively against "true".
-			builds.SetValue("ShowResult",ShowResult.Checked.ToString());
-			builds.SetValue("ShowTransfer",ShowTransfer.Checked.ToString());
-			builds.SetValue("PutClipboard",PutClipboard.Checked.ToString());
-			builds.SetValue("Overwrite",Overwrite.Checked.ToString());				
+			rKey.SetValue("ShowResult",ShowResult.Checked.ToString());
+			rKey.SetValue("ShowTransfer",ShowTransfer.Checked.ToString());
+			rKey.SetValue("PutClipboard",PutClipboard.Checked.ToString());
+			rKey.SetValue("Overwrite",Overwrite.Checked.ToString());				
 
-			builds.Close();
+			rKey.Close();
 			}
 		private void GetConfig(int id)
 		{
@@ -1036,16 +1036,16 @@ namespace FtpDroplet
 				// is uploaded.
 				if(Overwrite.Checked == false)
 				{
-					long Size = 0;
+					long size = 0;
 					try
 					{
-						Size = ftp.getFileSize(System.IO.Path.GetFileName(filename));
+						size = ftp.getFileSize(System.IO.Path.GetFileName(filename));
 					}
 					catch(System.IO.IOException)
 					{
 						System.Console.WriteLine("File not found on server");
 					}
-					if(Size != 0)
+					if(size != 0)
 					{
 						ftp.close();
 						return true;
@@ -1071,13 +1071,13 @@ namespace FtpDroplet
   
 				if(PutClipboard.Checked == true)
 				{	
-					string Url2 = Url.Text;
-					string Path2 = Path.Text;
-					if(!Url2.EndsWith("/") && !Path2.StartsWith("/"))  Url2 += "/";
-					if(!Path2.EndsWith("/"))  Path2 += "/";
-					Url2 = Url2 + Path2 + System.IO.Path.GetFileName(filename); 
-					Clipboard.SetText(Url2);
-					System.Console.WriteLine("Clipboard set to: " + Url2);
+					string url = Url.Text;
+					string subPath = Path.Text;
+					if(!url.EndsWith("/") && !subPath.StartsWith("/"))  url += "/";
+					if(!subPath.EndsWith("/"))  subPath += "/";
+					url = url + subPath + System.IO.Path.GetFileName(filename); 
+					Clipboard.SetText(url);
+					System.Console.WriteLine("Clipboard set to: " + url);
 				}
 				return true;
 			}
@@ -1088,20 +1088,20 @@ namespace FtpDroplet
 
 		private bool RecurseDirectory(string directory)
 		{
-			string directory1 = directory;
+			string directoryName = directory;
 			// Takes the last path segment, split on the system's directory separator, as the remote
 			// folder name. A drive root such as "C:\" reduces to "C:" and is not recreated remotely,
 			// and true is returned without uploading its contents.
-			if(directory1.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) directory1 = directory1.Substring(0,directory1.Length -1);
-			int pos = directory1.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+			if(directoryName.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) directoryName = directoryName.Substring(0,directoryName.Length -1);
+			int pos = directoryName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			if(pos != -1)
 			{
-				directory1 = directory1.Substring(pos +1);
-				if(!directory1.EndsWith(":"))
+				directoryName = directoryName.Substring(pos +1);
+				if(!directoryName.EndsWith(":"))
 				{
 					try
 					{
-					ftp.mkdir(directory1);
+					ftp.mkdir(directoryName);
 					results.IncDirectories();
 					}
 					catch(System.IO.IOException ex)
@@ -1116,11 +1116,11 @@ namespace FtpDroplet
 					}
 					try
 					{
-					ftp.chdir(directory1);
+					ftp.chdir(directoryName);
 					}
 					catch(System.IO.IOException)
 					{
-						System.Console.WriteLine("Cant change into directory : " + directory1 ); 
+						System.Console.WriteLine("Cant change into directory : " + directoryName ); 
 						return false;
 					}
 					string[] files = System.IO.Directory.GetFiles(directory);
@@ -1139,16 +1139,16 @@ namespace FtpDroplet
 							bool skip = false;
 							if(Overwrite.Checked == false)
 							{
-								long Size = 0;
+								long size = 0;
 								try
 								{
-										Size = ftp.getFileSize(System.IO.Path.GetFileName(ffile));
+										size = ftp.getFileSize(System.IO.Path.GetFileName(ffile));
 								}
 								catch(System.IO.IOException)
 								{
 									System.Console.WriteLine("File not found on server");
 								}
-								if(Size != 0)
+								if(size != 0)
 								{
 									skip = true;
 								}
@@ -1182,7 +1182,7 @@ namespace FtpDroplet
 					}
 					catch(System.IO.IOException)
 					{
-						System.Console.WriteLine("Cant change into directory : " + directory1 ); 
+						System.Console.WriteLine("Cant change into directory : " + directoryName ); 
 						return false;
 					}
 					return true;
@@ -1246,24 +1246,24 @@ namespace FtpDroplet
   
 				if(PutClipboard.Checked == true)
 				{	
-					string Url2 = Url.Text;
-					string Path2 = Path.Text;
+					string url = Url.Text;
+					string subPath = Path.Text;
 					// The directory's clipboard address uses its last segment, in the same way
 					// RecurseDirectory names the remote folder. A drive root produces no clipboard
 					// entry.
-					string directory1 = directory;
-					if(directory1.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) directory1 = directory1.Substring(0,directory1.Length -1);
-					int pos = directory1.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+					string directoryName = directory;
+					if(directoryName.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) directoryName = directoryName.Substring(0,directoryName.Length -1);
+					int pos = directoryName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					if(pos!=-1)
 					{ 
-						directory1 = directory1.Substring(pos +1);
-						if(!directory1.EndsWith(":"))
+						directoryName = directoryName.Substring(pos +1);
+						if(!directoryName.EndsWith(":"))
 						{
-							if(!Url2.EndsWith("/") && !Path2.StartsWith("/"))  Url2 += "/";
-							if(!Path2.EndsWith("/"))  Path2 += "/";
-							Url2 = Url2 + Path2 + directory1; 
-							Clipboard.SetText(Url2);
-							System.Console.WriteLine("Clipboard set to: " + Url2);
+							if(!url.EndsWith("/") && !subPath.StartsWith("/"))  url += "/";
+							if(!subPath.EndsWith("/"))  subPath += "/";
+							url = url + subPath + directoryName; 
+							Clipboard.SetText(url);
+							System.Console.WriteLine("Clipboard set to: " + url);
 						}
 					}
 				}
@@ -1276,7 +1276,7 @@ namespace FtpDroplet
 
 		private void TestDrop_DragDrop(object sender, DragEventArgs e)
 		{
-			string[] filename = (string[])e.Data.GetData(DataFormats.FileDrop);
+			string[] filenames = (string[])e.Data.GetData(DataFormats.FileDrop);
 			bool success = true;
 			TestDrop.Text = "Uploading File(s)";
 			results.ClearStatus();
@@ -1289,14 +1289,14 @@ namespace FtpDroplet
 			results.Update();
 			this.Update();
 
-			foreach (string fwe in filename)
+			foreach (string filename in filenames)
 			{
-				if( System.IO.Directory.Exists(fwe) == true)
-					if(UploadDirectory(fwe) == false) 
+				if( System.IO.Directory.Exists(filename) == true)
+					if(UploadDirectory(filename) == false) 
 						success = false;
 				
-				if( System.IO.File.Exists(fwe) == true)
-					if(UploadFile(fwe) == false) 
+				if( System.IO.File.Exists(filename) == true)
+					if(UploadFile(filename) == false) 
 						success = false;
 			}						
 			if(success == true) 
@@ -1321,12 +1321,12 @@ namespace FtpDroplet
 
 		private void DropletDrop_DragDrop(object sender, DragEventArgs e)
 		{
-			string[] filename = (string[])e.Data.GetData(DataFormats.FileDrop);
-			foreach (string fwe in filename)
+			string[] filenames = (string[])e.Data.GetData(DataFormats.FileDrop);
+			foreach (string filename in filenames)
 			{
 				// When several files are dropped, only the last one stays bound.
-				Droplet.Text = fwe;
-				DropletDrop.Text = "Selected Droplet : " + System.IO.Path.GetFileName(fwe);		
+				Droplet.Text = filename;
+				DropletDrop.Text = "Selected Droplet : " + System.IO.Path.GetFileName(filename);		
 			}
 		}
 
